@@ -11,7 +11,7 @@ namespace Pixel_Studio.Tools {
         private Pen eraserPen = new Pen(Color.FromArgb(0, 255, 255, 255));
 
         public override void DrawLine(int x1, int y1, int x2, int y2, Pen pen, CanvasLayer layer) {
-            using (var gfx = Graphics.FromImage(layer.Image)) {
+            using (var gfx = System.Drawing.Graphics.FromImage(layer.Image)) {
                 // SourceCopy replaces the pixel including alpha; the default blend would draw a
                 // zero-alpha colour as no change at all.
                 gfx.CompositingMode = CompositingMode.SourceCopy;
@@ -41,7 +41,7 @@ namespace Pixel_Studio.Tools {
         }
 
         public override void Dragged(int x1, int y1, int x2, int y2, MouseButtons button, CanvasLayer layer) {
-            using (var gfx = Graphics.FromImage(layer.Image)) {
+            using (var gfx = System.Drawing.Graphics.FromImage(layer.Image)) {
                 gfx.CompositingMode = CompositingMode.SourceCopy;
                 gfx.DrawLine(eraserPen, x1, y1, x2, y2);
             }

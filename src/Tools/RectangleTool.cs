@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace Pixel_Studio.Tools {
     public class RectangleTool : Tool {
         private void DrawRectangle(int x1, int y1, int x2, int y2, Pen pen, CanvasLayer layer) {
-            using (var gfx = Graphics.FromImage(layer.Image)) {
+            using (var gfx = System.Drawing.Graphics.FromImage(layer.Image)) {
                 // Width and height are the differences in coordinates; GDI+ draws the outline one
                 // pixel past them, so the outline covers both corner pixels.
                 gfx.DrawRectangle(pen, Math.Min(x1, x2), Math.Min(y1, y2), Math.Abs(x2 - x1), Math.Abs(y2 - y1));

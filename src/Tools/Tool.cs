@@ -95,7 +95,7 @@ namespace Pixel_Studio.Tools {
 		}
 
 		public virtual void DrawLine(int x1, int y1, int x2, int y2, Pen pen, CanvasLayer layer) {
-			using (var gfx = Graphics.FromImage(layer.Image)) {
+			using (var gfx = System.Drawing.Graphics.FromImage(layer.Image)) {
 				gfx.DrawLine(pen, x1, y1, x2, y2);
 			}
 		}

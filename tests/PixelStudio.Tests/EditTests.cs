@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 using Pixel_Studio;
+using Pixel_Studio.Controls;
 using Pixel_Studio.Properties;
 using Pixel_Studio.Renderers;
 using Xunit;
@@ -118,23 +119,38 @@ namespace PixelStudio.Tests
             Assert.Throws<System.ArgumentException>(() => form.projectHandler.RemoveProject(first));
         }
 
+        private int ThumbLength()
+        {
+            Bitmap bar = TestUtil.Paint(form.scrollbar);
+            int length = 0;
+            for (int y = 0; y < bar.Height; y++)
+                if (bar.GetPixel(bar.Width / 2, y).ToArgb() == new Scrollbar.ColourPalatte().DarkForeNormColour.ToArgb())
+                    length++;
+            return length;
+        }
+
         [Fact]
-        public void TheScrollbarScrollsALongLayerListByWheelAndDrag()
+        public void TheScrollbarOfALongLayerListFollowsItsLengthAndScrollsByWheelAndDrag()
         {
             CanvasObject image = Open("Many", 2, 2);
-            while (image.LayerCount * form.layerView.TabHeight < form.layerView.Height * 2)
-                image.NewLayer();
             form.Show();
+            while (image.LayerCount * form.layerView.TabHeight <= form.layerView.Height)
+                image.NewLayer();
             TestUtil.Paint(form.layerView);
             Assert.True(form.scrollbar.Visible);
+            int fewLayersThumb = ThumbLength();
+            while (image.LayerCount * form.layerView.TabHeight < form.layerView.Height * 2)
+                image.NewLayer();
+            TestUtil.Paint(form.layerView);
+            Assert.True(ThumbLength() < fewLayersThumb);
             Assert.Equal(0, image.Layers[0].TabRectangle.Y);
 
             TestUtil.Mouse(form.layerView, "OnMouseWheel", MouseButtons.None, 5, 5, -120);
             TestUtil.Paint(form.layerView);
             Assert.True(image.Layers[0].TabRectangle.Y < 0);
 
-            TestUtil.Paint(form.scrollbar);
-            TestUtil.Mouse(form.scrollbar, "OnMouseDown", MouseButtons.Left, 2, form.scrollbar.Height);
+            TestUtil.Mouse(form.scrollbar, "OnMouseDown", MouseButtons.Left, 2, 0);
+            TestUtil.Mouse(form.scrollbar, "OnMouseMove", MouseButtons.Left, 2, form.scrollbar.Height);
             Assert.Equal(1, form.scrollbar.Value);
             TestUtil.Paint(form.layerView);
             Assert.Equal(form.layerView.Height, image.Layers[image.LayerCount - 1].TabRectangle.Bottom);

@@ -171,6 +171,14 @@ namespace PixelStudio.Tests
             form.swapToolsMenuItem.PerformClick();
             Assert.Same(form.eraser, form.canvas.foreTool);
             Assert.Same(form.rectangleTool, form.canvas.backTool);
+
+            // A side without a tool ignores clicks on the canvas.
+            CanvasObject image = Open("NoTools", 4, 4);
+            form.canvas.SetForeTool(null);
+            form.canvas.SetBackTool(null);
+            Stroke(MouseButtons.Left, new Point(1, 1));
+            Stroke(MouseButtons.Right, new Point(2, 2));
+            Assert.Equal(0, image.ActiveImage.GetPixel(1, 1).A);
         }
 
         [Fact]
@@ -279,12 +287,18 @@ namespace PixelStudio.Tests
         {
             CanvasObject image = Open("Sample", 4, 4);
             image.ActiveImage.SetPixel(2, 2, Color.FromArgb(100, Lime));
+            form.canvas.SetBackTool(form.rectangleTool);
+            Stroke(MouseButtons.Right, new Point(0, 0), new Point(3, 1));
 
             TestUtil.HoldKey(form, "ctrl", Keys.Control, () =>
             {
                 TestUtil.OnCanvas(form, "OnMouseDown", MouseButtons.Left, 2, 2);
+                TestUtil.OnCanvas(form, "OnMouseUp", MouseButtons.Left, 2, 2);
                 TestUtil.OnCanvas(form, "OnMouseDown", MouseButtons.Right, 9, 9);
+                TestUtil.OnCanvas(form, "OnMouseUp", MouseButtons.Right, 9, 9);
             });
+            // The sample's release does not write the last rectangle again in the sampled colour.
+            Assert.Equal(White, image.ActiveImage.GetPixel(3, 1));
 
             Color stored = image.ActiveImage.GetPixel(2, 2);
             Assert.Equal(100, stored.A);

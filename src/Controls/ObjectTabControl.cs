@@ -230,11 +230,17 @@ namespace Pixel_Studio.Controls
                     lineColour = colourPalette.DarkBackNormColour;
                 }
             }
-            // Fills only the clip rectangle, so the bottom line is also drawn relative to the clip
-            // rather than the whole control.
-            e.Graphics.FillRectangle(new SolidBrush(backColour), e.ClipRectangle);
+            // Fills only the clip rectangle; the bottom line is placed at the control's bottom edge,
+            // so a partial repaint does not draw it inside the tabs.
+            using (SolidBrush brush = new SolidBrush(backColour))
+            {
+                e.Graphics.FillRectangle(brush, e.ClipRectangle);
+            }
             // draw bottom line
-            e.Graphics.FillRectangle(new SolidBrush(lineColour), new Rectangle(e.ClipRectangle.X, e.ClipRectangle.Y + e.ClipRectangle.Height - BottomLine, e.ClipRectangle.Width, BottomLine));
+            using (SolidBrush brush = new SolidBrush(lineColour))
+            {
+                e.Graphics.FillRectangle(brush, new Rectangle(ClientRectangle.X, ClientRectangle.Y + ClientRectangle.Height - BottomLine, ClientRectangle.Width, BottomLine));
+            }
         }
         /* Behaviours */
         protected override void OnMouseDown(MouseEventArgs e)

@@ -114,7 +114,9 @@ namespace Pixel_Studio.Controls {
 			}
 
             //Draw Background
-			e.Graphics.FillRectangle(new SolidBrush(backColour), e.ClipRectangle);
+			using (SolidBrush brush = new SolidBrush(backColour)) {
+				e.Graphics.FillRectangle(brush, e.ClipRectangle);
+			}
 		}
 
 		protected override void OnMouseDown(MouseEventArgs e) {
@@ -188,10 +190,14 @@ namespace Pixel_Studio.Controls {
 			Rectangle textBounds = new Rectangle(layer.TabRectangle.X + TabHeight + 3, layer.TabRectangle.Y, layer.TabRectangle.Width - TabHeight + 3, layer.TabRectangle.Height);
 
 			//Draw Background
-			e.Graphics.FillRectangle(new SolidBrush(backColour), layer.TabRectangle);
+			using (SolidBrush brush = new SolidBrush(backColour)) {
+				e.Graphics.FillRectangle(brush, layer.TabRectangle);
+			}
 
 			//Draw Text
-			e.Graphics.DrawString(layer.Name, Font, new SolidBrush(foreColour), textBounds, stringFormat);
+			using (SolidBrush brush = new SolidBrush(foreColour)) {
+				e.Graphics.DrawString(layer.Name, Font, brush, textBounds, stringFormat);
+			}
 
 			//Draw Preview
             e.Graphics.InterpolationMode = InterpolationMode.NearestNeighbor;

@@ -157,9 +157,15 @@ namespace Pixel_Studio.Controls
                 }
             }
             // draw rectangle
-            e.Graphics.FillRectangle(new SolidBrush(backColour), canvasObject.TabRectangle);
+            using (SolidBrush brush = new SolidBrush(backColour))
+            {
+                e.Graphics.FillRectangle(brush, canvasObject.TabRectangle);
+            }
             // draw text
-            e.Graphics.DrawString(canvasObject.Name, Font, new SolidBrush(foreColour), canvasObject.TabRectangle, stringFormat);
+            using (SolidBrush brush = new SolidBrush(foreColour))
+            {
+                e.Graphics.DrawString(canvasObject.Name, Font, brush, canvasObject.TabRectangle, stringFormat);
+            }
         }
         /// <summary>
         /// Each tab's TabRectangle is assigned here, so hit testing in the mouse handlers uses the

@@ -16,7 +16,9 @@ namespace Pixel_Studio.Renderers {
 				Color backColour = e.Item.Selected ? ControlSelectedBackColour : ControlBackColour;
 				// Fills the rectangle in the item's own coordinates, starting at Point.Empty and
 				// not at its position in the strip.
-				e.Graphics.FillRectangle(new SolidBrush(backColour), new Rectangle(Point.Empty, e.Item.Size));
+				using (SolidBrush brush = new SolidBrush(backColour)) {
+					e.Graphics.FillRectangle(brush, new Rectangle(Point.Empty, e.Item.Size));
+				}
 			}
 		}
 
@@ -24,7 +26,9 @@ namespace Pixel_Studio.Renderers {
 			if (Program.theme == Program.ThemeType.def) {
 				base.OnRenderToolStripBackground(e);
 			} else if (Program.theme == Program.ThemeType.dark) {
-				e.Graphics.FillRectangle(new SolidBrush(ControlBackColour), e.AffectedBounds);
+				using (SolidBrush brush = new SolidBrush(ControlBackColour)) {
+					e.Graphics.FillRectangle(brush, e.AffectedBounds);
+				}
 			}
 		}
 
@@ -32,7 +36,9 @@ namespace Pixel_Studio.Renderers {
 			if (Program.theme == Program.ThemeType.def) {
 				base.OnRenderToolStripBorder(e);
 			} else if (Program.theme == Program.ThemeType.dark) {
-				e.Graphics.DrawRectangle(new Pen(ControlSelectedBackColour), e.AffectedBounds);
+				using (Pen pen = new Pen(ControlSelectedBackColour)) {
+					e.Graphics.DrawRectangle(pen, e.AffectedBounds);
+				}
 			}
 		}
 

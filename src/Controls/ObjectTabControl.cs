@@ -236,8 +236,8 @@ namespace Pixel_Studio.Controls
                     lineColour = colourPalette.DarkBackNormColour;
                 }
             }
-            // Fills only the clip rectangle; the bottom line is placed at the control's bottom edge,
-            // so a partial repaint does not draw it inside the tabs.
+            // Fills only the clip rectangle; the bottom line is placed at the control's bottom
+            // edge, so a partial repaint does not draw it inside the tabs.
             using (SolidBrush brush = new SolidBrush(backColour))
             {
                 e.Graphics.FillRectangle(brush, e.ClipRectangle);

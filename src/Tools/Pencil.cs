@@ -15,19 +15,19 @@ namespace Pixel_Studio.Tools {
                     // Adds half a pixel to reach the centre of the image pixel, then scales into
                     // screen space. At scale 8 with draw origin 10, pixel 2 gives 10 + 2.5 * 8 =
                     // 30.
-                    int actualLastPosX = (int)Math.Ceiling(canvas.GetDrawX() + (startPosL.X + 0.5f) * canvas.ImageScale);
-                    int actualLastPosY = (int)Math.Ceiling(canvas.GetDrawY() + (startPosL.Y + 0.5f) * canvas.ImageScale);
+                    int actualStartPosX = (int)Math.Ceiling(canvas.GetDrawX() + (startPosL.X + 0.5f) * canvas.ImageScale);
+                    int actualStartPosY = (int)Math.Ceiling(canvas.GetDrawY() + (startPosL.Y + 0.5f) * canvas.ImageScale);
                     int actualDrawPosX = (int)Math.Ceiling(canvas.GetDrawX() + (lastPosL.X + 0.5f) * canvas.ImageScale);
                     int actualDrawPosY = (int)Math.Ceiling(canvas.GetDrawY() + (lastPosL.Y + 0.5f) * canvas.ImageScale);
-                    e.Graphics.DrawLine(forePen, actualLastPosX, actualLastPosY, actualDrawPosX, actualDrawPosY);
+                    e.Graphics.DrawLine(forePen, actualStartPosX, actualStartPosY, actualDrawPosX, actualDrawPosY);
                 }
 
                 if (rightDown) {
-                    int actualLastPosX = (int)Math.Ceiling(canvas.GetDrawX() + (startPosR.X + 0.5f) * canvas.ImageScale);
-                    int actualLastPosY = (int)Math.Ceiling(canvas.GetDrawY() + (startPosR.Y + 0.5f) * canvas.ImageScale);
+                    int actualStartPosX = (int)Math.Ceiling(canvas.GetDrawX() + (startPosR.X + 0.5f) * canvas.ImageScale);
+                    int actualStartPosY = (int)Math.Ceiling(canvas.GetDrawY() + (startPosR.Y + 0.5f) * canvas.ImageScale);
                     int actualDrawPosX = (int)Math.Ceiling(canvas.GetDrawX() + (lastPosR.X + 0.5f) * canvas.ImageScale);
                     int actualDrawPosY = (int)Math.Ceiling(canvas.GetDrawY() + (lastPosR.Y + 0.5f) * canvas.ImageScale);
-                    e.Graphics.DrawLine(backPen, actualLastPosX, actualLastPosY, actualDrawPosX, actualDrawPosY);
+                    e.Graphics.DrawLine(backPen, actualStartPosX, actualStartPosY, actualDrawPosX, actualDrawPosY);
                 }	
             }
         }

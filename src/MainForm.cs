@@ -47,8 +47,8 @@ namespace Pixel_Studio
             ClientSize = new Size(1000, 650);
             if (Program.theme == Program.ThemeType.dark)
             {
-                BackColor = Color.FromArgb(45, 45, 48);
-                ForeColor = Color.FromArgb(241, 241, 241);
+                BackColor = tabControl.colourPalette.DarkBackNormColour;
+                ForeColor = tabControl.colourPalette.DarkForeNormColour;
             }
 
             openFileDialog.Filter = "All Images (*.png, *.jpg, *.psi, *.psa)|*.png;*.jpg;*.psi;*.psa";

@@ -130,7 +130,7 @@ namespace Pixel_Studio.Controls {
 						if(ProjectHandler == null) { break; }
 						ProjectHandler.SetLayer(layer);
 						break;
-					};
+					}
 				}
 			}
 		}
@@ -146,7 +146,7 @@ namespace Pixel_Studio.Controls {
 					if (layer.TabRectangle.Contains(e.Location)) {
 						FocusedLayer = layer;
 						break;
-					};
+					}
 				}
 			}
 			Invalidate();
